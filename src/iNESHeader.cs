@@ -435,7 +435,7 @@ namespace famiROM {
 
 			if (Version == VERSION10) {
 				builder.AppendFormat("TV system: {0}", ((iNESHeader10)this).Flags9TvSystem);
-				if (((iNESHeader10)this).Flags9TvSystem == iNESHeader10.TvSystemOption.Ntsc) {
+				if (((iNESHeader10)this).Flags9TvSystem == iNESHeader10.Flags9TvSystemType.NTSC) {
 					builder.Append(" (default)");
 				}
 				builder.AppendLine();
