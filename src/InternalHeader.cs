@@ -215,11 +215,14 @@ namespace famiROM
 			StringBuilder sb = new StringBuilder();
 			sb.AppendFormat("full ({1}): {0:X4}\n", CalculatePrgChecksum(prgData), prgData.Length / 1024);
 
-			// This buffer stays all zeros, so the "32K" line does not reflect the ROM data.
 			byte[] buf = new byte[32768];
 
-			//32K
-			sb.AppendFormat("32K: {0:X4}\n", CalculatePrgChecksum(buf));
+			//32K, left out for a PRG with no last 32K
+			if (prgData.Length >= buf.Length)
+			{
+				Array.Copy(prgData, prgData.Length - buf.Length, buf, 0, buf.Length);
+				sb.AppendFormat("32K: {0:X4}\n", CalculatePrgChecksum(buf));
+			}
 
 			//last 16
 			buf = new byte[16384];

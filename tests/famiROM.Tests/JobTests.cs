@@ -29,7 +29,8 @@ namespace famiROM.Tests
                 Assert.Contains("iNES ver.: 1.0", report);
                 Assert.Contains(new InternalHeader(Prg32).Print().Split('\n')[0].TrimEnd('\r'), report);
                 Assert.Contains("raw title: " + new InternalHeader(Prg32).RawTitle, report);
-                Assert.Contains(report, l => l.StartsWith("full (32): "));
+                Assert.Contains("full (32): " + Roms.PrgSum(Prg32, 32768), report);
+                Assert.Contains("32K: " + Roms.PrgSum(Prg32, 32768), report);
                 Assert.Equal(Eprom.GetList(true).Count, Roms.Field<ComboBox>(form, "cboPrgEprom").Items.Count);
             }
         }

@@ -91,6 +91,16 @@ namespace famiROM.Tests
             return (~crc).ToString("X8");
         }
 
+        /// <summary>
+        /// The internal header's PRG sum over the last bytes of PRG, its two stored checksum bytes
+        /// left out, as four hex digits.
+        /// </summary>
+        public static string PrgSum(byte[] prg, int length)
+        {
+            var part = prg.Skip(prg.Length - length).ToArray();
+            return ((part.Sum(b => b) - part[length - 16] - part[length - 15]) % 65536).ToString("X4");
+        }
+
         public static T Field<T>(object target, string name)
         {
             return (T)target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
