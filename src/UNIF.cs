@@ -623,7 +623,7 @@ namespace famiROM
       UNIFChunk[] prgChunks = this.GetPRG();
       for (int i = 0; i < prgChunks.Length; ++i)
       {
-        if (prgChunks[0].Data.Length == 0)
+        if (prgChunks[i].Data.Length == 0)
           continue;
         int prgSize = prgChunks[i].Data.Length;
         byte[] prg = prgChunks[i].Data;
@@ -718,7 +718,7 @@ namespace famiROM
       UNIFChunk[] prgChunks = this.GetPRG();
       for (int i = 0; i < prgChunks.Length; ++i)
       {
-        if (prgChunks[0].Data.Length != 0)
+        if (prgChunks[i].Data.Length != 0)
         {
           byte[] prg = prgChunks[i].Data;
           string suffix = string.Format("_{0}_{1}", prgChunks[i].ChunkType, prgItem.Label);

@@ -170,9 +170,12 @@ namespace famiROM.Tests
             Assert.Equal(Roms.Repeat(Chr8, 2), written["game_chr_27C128_x2.bin"]);
         }
 
+        /// <summary>
+        /// PRG1 is empty, so no file is written for it.
+        /// </summary>
         static string UnifWithPrgAndChr()
         {
-            return Roms.Write("game.unf", Roms.Unif(Roms.Chunk("PRG0", Prg16), Roms.Chunk("CHR0", Chr8)));
+            return Roms.Write("game.unf", Roms.Unif(Roms.Chunk("PRG0", Prg16), Roms.Chunk("PRG1", new byte[0]), Roms.Chunk("CHR0", Chr8)));
         }
 
         [Fact]
