@@ -11,14 +11,10 @@ namespace famiROM.Tests
     /// </summary>
     public class JobTests
     {
-        static readonly byte[] Prg16 = Roms.Data(16384, 1);
-        static readonly byte[] Prg32 = Roms.Data(32768, 2);
-        static readonly byte[] Chr8 = Roms.Data(8192, 3);
-
         [Fact]
         public void Form1_OpensRomAndShowsItsReport()
         {
-            var path = Roms.Write("game.nes", Roms.Header(2, 1, 0x01), Prg32, Chr8);
+            var path = Roms.Write("game.nes", Roms.Header(2, 1, 0x01), Roms.Prg32, Roms.Chr8);
             using (var form = new Form1())
             {
                 Roms.Call(form, "OpenRom", path);
@@ -27,10 +23,10 @@ namespace famiROM.Tests
                 Assert.Equal("famiROM - game.nes", form.Text);
                 Assert.Equal("game.nes", report[0]);
                 Assert.Contains("iNES ver.: 1.0", report);
-                Assert.Contains(new InternalHeader(Prg32).Print().Split('\n')[0].TrimEnd('\r'), report);
-                Assert.Contains("raw title: " + new InternalHeader(Prg32).RawTitle, report);
-                Assert.Contains("full (32): " + Roms.PrgSum(Prg32, 32768), report);
-                Assert.Contains("32K: " + Roms.PrgSum(Prg32, 32768), report);
+                Assert.Contains(new InternalHeader(Roms.Prg32).Print().Split('\n')[0].TrimEnd('\r'), report);
+                Assert.Contains("raw title: " + new InternalHeader(Roms.Prg32).RawTitle, report);
+                Assert.Contains("full (32): " + Roms.PrgSum(Roms.Prg32, 32768), report);
+                Assert.Contains("32K: " + Roms.PrgSum(Roms.Prg32, 32768), report);
                 Assert.Equal(Eprom.GetList(true).Count, Roms.Field<ComboBox>(form, "cboPrgEprom").Items.Count);
             }
         }
@@ -39,7 +35,7 @@ namespace famiROM.Tests
         public void Form1_SplitsByRepeatsAndToEproms_NoneGoingInAsNull()
         {
             // CHR RAM: no CHR data, so the CHR chip stays "none".
-            var path = Roms.Write("game.nes", Roms.Header(1, 0), Prg16);
+            var path = Roms.Write("game.nes", Roms.Header(1, 0), Roms.Prg16);
             using (var form = new Form1())
             {
                 Roms.Call(form, "OpenRom", path);
@@ -50,8 +46,8 @@ namespace famiROM.Tests
 
                 var written = Roms.Written(path);
                 Assert.Equal(new[] { "game_prg_27C256_x2.bin", "game_prg_27C512_x4.bin" }, written.Keys.OrderBy(k => k));
-                Assert.Equal(Roms.Repeat(Prg16, 2), written["game_prg_27C256_x2.bin"]);
-                Assert.Equal(Roms.Repeat(Prg16, 4), written["game_prg_27C512_x4.bin"]);
+                Assert.Equal(Roms.Repeat(Roms.Prg16, 2), written["game_prg_27C256_x2.bin"]);
+                Assert.Equal(Roms.Repeat(Roms.Prg16, 4), written["game_prg_27C512_x4.bin"]);
                 Assert.Equal("split: files written beside game.nes", Roms.Field<Label>(form, "lblStatus").Text);
             }
         }
@@ -96,7 +92,7 @@ namespace famiROM.Tests
         {
             // Vs. System, mapper 0x101 (submapper 2), PRG RAM 8K + 32K battery, CHR RAM 8K,
             // PPU 3 and mode 2.
-            var path = Roms.Write("vs.nes", Roms.Header(2, 1, 0x12, 0x09, 0x21, 0x00, 0x97, 0x07, 0x00, 0x23), Prg32, Chr8);
+            var path = Roms.Write("vs.nes", Roms.Header(2, 1, 0x12, 0x09, 0x21, 0x00, 0x97, 0x07, 0x00, 0x23), Roms.Prg32, Roms.Chr8);
 
             var report = ROMFactory.Create(path).Report();
 
@@ -115,7 +111,7 @@ namespace famiROM.Tests
         {
             var path = Roms.Write("game.unf", Roms.Unif(
                 Roms.Chunk("MAPR", new byte[] { (byte)'N', (byte)'R', 0 }),
-                Roms.Chunk("PRG0", Prg16), Roms.Chunk("CHR0", Chr8),
+                Roms.Chunk("PRG0", Roms.Prg16), Roms.Chunk("CHR0", Roms.Chr8),
                 Roms.Chunk("MIRR", new byte[] { 1 }), Roms.Chunk("BATR", new byte[0]),
                 Roms.Chunk("TVCI", new byte[] { 1 }), Roms.Chunk("NAME", new byte[] { (byte)'T', 0 })));
 
@@ -144,30 +140,30 @@ namespace famiROM.Tests
         {
             var trainer = Roms.Data(512, 6);
             var title = Roms.Data(128, 7);
-            var path = Roms.Write("game.nes", Roms.Header(1, 1, 0x04), trainer, Prg16, Chr8, title);
+            var path = Roms.Write("game.nes", Roms.Header(1, 1, 0x04), trainer, Roms.Prg16, Roms.Chr8, title);
 
             ROMFactory.Create(path).Split(2, 1, true);
 
             var written = Roms.Written(path);
             Assert.Equal(4, written.Count);
             Assert.Equal(trainer, written["game_ffe.bin"]);
-            Assert.Equal(Roms.Repeat(Prg16, 2), written["game_prg_27C256_x2.bin"]);
-            Assert.Equal(Chr8, written["game_chr_2764.bin"]);
+            Assert.Equal(Roms.Repeat(Roms.Prg16, 2), written["game_prg_27C256_x2.bin"]);
+            Assert.Equal(Roms.Chr8, written["game_chr_2764.bin"]);
             Assert.Equal(title, written["game_title.bin"]);
         }
 
         [Fact]
         public void INesSplitToEproms_RepeatsEachToItsChip()
         {
-            var path = Roms.Write("game.nes", Roms.Header(2, 1), Prg32, Chr8);
+            var path = Roms.Write("game.nes", Roms.Header(2, 1), Roms.Prg32, Roms.Chr8);
             var eproms = Eprom.GetList(true);
 
             ROMFactory.Create(path).Split(eproms[4], eproms[2], false);
 
             var written = Roms.Written(path);
             Assert.Equal(2, written.Count);
-            Assert.Equal(Roms.Repeat(Prg32, 2), written["game_prg_27C512_x2.bin"]);
-            Assert.Equal(Roms.Repeat(Chr8, 2), written["game_chr_27C128_x2.bin"]);
+            Assert.Equal(Roms.Repeat(Roms.Prg32, 2), written["game_prg_27C512_x2.bin"]);
+            Assert.Equal(Roms.Repeat(Roms.Chr8, 2), written["game_chr_27C128_x2.bin"]);
         }
 
         /// <summary>
@@ -175,7 +171,7 @@ namespace famiROM.Tests
         /// </summary>
         static string UnifWithPrgAndChr()
         {
-            return Roms.Write("game.unf", Roms.Unif(Roms.Chunk("PRG0", Prg16), Roms.Chunk("PRG1", new byte[0]), Roms.Chunk("CHR0", Chr8)));
+            return Roms.Write("game.unf", Roms.Unif(Roms.Chunk("PRG0", Roms.Prg16), Roms.Chunk("PRG1", new byte[0]), Roms.Chunk("CHR0", Roms.Chr8)));
         }
 
         [Fact]
@@ -187,8 +183,8 @@ namespace famiROM.Tests
 
             var written = Roms.Written(path);
             Assert.Equal(2, written.Count);
-            Assert.Equal(Roms.Repeat(Prg16, 2), written["game_PRG0_27C256_x2.bin"]);
-            Assert.Equal(Chr8, written["game_CHR0_2764.bin"]);
+            Assert.Equal(Roms.Repeat(Roms.Prg16, 2), written["game_PRG0_27C256_x2.bin"]);
+            Assert.Equal(Roms.Chr8, written["game_CHR0_2764.bin"]);
         }
 
         [Fact]
@@ -201,8 +197,8 @@ namespace famiROM.Tests
 
             var written = Roms.Written(path);
             Assert.Equal(2, written.Count);
-            Assert.Equal(Roms.Repeat(Prg16, 2), written["game_PRG0_27C256_x2.bin"]);
-            Assert.Equal(Chr8, written["game_CHR0_2764.bin"]);
+            Assert.Equal(Roms.Repeat(Roms.Prg16, 2), written["game_PRG0_27C256_x2.bin"]);
+            Assert.Equal(Roms.Chr8, written["game_CHR0_2764.bin"]);
         }
 
         [Fact]
@@ -212,22 +208,22 @@ namespace famiROM.Tests
             using (var edit = new Edit())
             {
                 var bins = Roms.Field<TempRomData>(edit, "_workingData");
-                bins.prgBin.Add(new Bin { FileName = "a", Data = Prg16 });
-                bins.prgBin.Add(new Bin { FileName = "b", Data = Prg32 });
-                bins.chrBin.Add(new Bin { FileName = "c", Data = Chr8 });
+                bins.prgBin.Add(new Bin { FileName = "a", Data = Roms.Prg16 });
+                bins.prgBin.Add(new Bin { FileName = "b", Data = Roms.Prg32 });
+                bins.chrBin.Add(new Bin { FileName = "c", Data = Roms.Chr8 });
                 Roms.Field<NumericUpDown>(edit, "mapperNud").Value = 3;
                 Roms.Field<ComboBox>(edit, "mirroringCombo").SelectedItem = "Vertical";
 
                 Roms.Call(edit, "SaveRom", path);
             }
 
-            Assert.Equal(Roms.Header(3, 1, 0x31).Concat(Prg16).Concat(Prg32).Concat(Chr8), File.ReadAllBytes(path));
+            Assert.Equal(Roms.Header(3, 1, 0x31).Concat(Roms.Prg16).Concat(Roms.Prg32).Concat(Roms.Chr8), File.ReadAllBytes(path));
         }
 
         [Fact]
         public void Edit_ManualTabRewritesOpenedRomsHeader()
         {
-            var rest = Prg32.Concat(Chr8).ToArray();
+            var rest = Roms.Prg32.Concat(Roms.Chr8).ToArray();
             var original = Roms.Write("game.nes", Roms.Header(2, 1), rest);
             var copy = Path.Combine(Path.GetDirectoryName(original), "copy.nes");
             using (var edit = new Edit())

@@ -17,6 +17,10 @@ namespace famiROM.Tests
     /// </summary>
     static class Roms
     {
+        public static readonly byte[] Prg16 = Data(16384, 1);
+        public static readonly byte[] Prg32 = Data(32768, 2);
+        public static readonly byte[] Chr8 = Data(8192, 3);
+
         public static byte[] Data(int length, int seed)
         {
             var data = new byte[length];
