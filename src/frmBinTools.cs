@@ -260,7 +260,7 @@ namespace famiROM
             label3.TabIndex = 11;
             label3.Text = "label3";
 
-            AutoScaleDimensions = new SizeF(8f, 16f);
+            AutoScaleDimensions = new SizeF(6f, 13f);
             AutoScaleMode = AutoScaleMode.Font;
             ClientSize = new Size(444, 376);
             Controls.Add(label3);
