@@ -168,7 +168,7 @@ namespace famiROM
                 {
                     foreach (string path in dialog.FileNames)
                     {
-                        using (FileStream fs = new FileStream(path, FileMode.Open))
+                        using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                         {
                             byte[] data = new byte[fs.Length];
                             // Each file is read whole into one Bin. The cast to int limits a file
@@ -195,7 +195,7 @@ namespace famiROM
                 {
                     foreach (string path in dialog.FileNames)
                     {
-                        using (FileStream fs = new FileStream(path, FileMode.Open))
+                        using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
                         {
                             byte[] data = new byte[fs.Length];
                             fs.Read(data, 0, (int)fs.Length);

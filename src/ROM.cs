@@ -121,7 +121,7 @@ namespace famiROM
       int bytes;
       // FileMode.Open throws if the file is missing. Only the first MinIdentLength bytes are read;
       // the rest of the file is not examined here.
-      using (FileStream fs = new FileStream(filename, FileMode.Open))
+      using (FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read))
       {
         b = new byte[MinIdentLength];
         bytes = fs.Read(b, 0, b.Length);

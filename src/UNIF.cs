@@ -291,7 +291,7 @@ namespace famiROM
       this.Filename = romFilePath;
       this._isValid = false;
       // check UNIF signature
-      FileStream fs = new FileStream(romFilePath, FileMode.Open);
+      FileStream fs = new FileStream(romFilePath, FileMode.Open, FileAccess.Read);
       byte[] header;
       try
       {

@@ -115,7 +115,12 @@ namespace famiROM.Tests
                 Roms.Chunk("MIRR", new byte[] { 1 }), Roms.Chunk("BATR", new byte[0]),
                 Roms.Chunk("TVCI", new byte[] { 1 }), Roms.Chunk("NAME", new byte[] { (byte)'T', 0 })));
 
-            var report = ROMFactory.Create(path).Report();
+            string report;
+            // Another program reading the file leaves it open to readers only.
+            using (new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            {
+                report = ROMFactory.Create(path).Report();
+            }
 
             Assert.Equal(string.Join(Environment.NewLine,
                 "game.unf", "UNIF reversion: 7", "PRG0 size: 16KB (128kb)", "CHR0 size: 8KB (64kb)",
