@@ -416,7 +416,7 @@ namespace famiROM
 			}
 
 			string baseName = Path.GetFileNameWithoutExtension(Filename);
-			string targetDir = Path.GetDirectoryName(Filename);
+			string targetDir = Path.GetDirectoryName(Path.GetFullPath(Filename));
 
 			List<Eprom> maybes = Eprom.GetList(true);
 			if (outputExtras)
@@ -553,7 +553,7 @@ namespace famiROM
 			}
 
 			string baseName = Path.GetFileNameWithoutExtension(Filename);
-			string targetDir = Path.GetDirectoryName(Filename);
+			string targetDir = Path.GetDirectoryName(Path.GetFullPath(Filename));
 
 			if (outputExtras)
 			{

@@ -147,7 +147,9 @@ namespace famiROM.Tests
             var title = Roms.Data(128, 7);
             var path = Roms.Write("game.nes", Roms.Header(1, 1, 0x04), trainer, Roms.Prg16, Roms.Chr8, title);
 
-            ROMFactory.Create(path).Split(2, 1, true);
+            // Loaded by its bare name, the files still go beside it.
+            Directory.SetCurrentDirectory(Path.GetDirectoryName(path));
+            ROMFactory.Create("game.nes").Split(2, 1, true);
 
             var written = Roms.Written(path);
             Assert.Equal(4, written.Count);
@@ -163,7 +165,8 @@ namespace famiROM.Tests
             var path = Roms.Write("game.nes", Roms.Header(2, 1), Roms.Prg32, Roms.Chr8);
             var eproms = Eprom.GetList(true);
 
-            ROMFactory.Create(path).Split(eproms[4], eproms[2], false);
+            Directory.SetCurrentDirectory(Path.GetDirectoryName(path));
+            ROMFactory.Create("game.nes").Split(eproms[4], eproms[2], false);
 
             var written = Roms.Written(path);
             Assert.Equal(2, written.Count);
@@ -184,7 +187,8 @@ namespace famiROM.Tests
         {
             var path = UnifWithPrgAndChr();
 
-            ROMFactory.Create(path).Split(2, 1, false);
+            Directory.SetCurrentDirectory(Path.GetDirectoryName(path));
+            ROMFactory.Create("game.unf").Split(2, 1, false);
 
             var written = Roms.Written(path);
             Assert.Equal(2, written.Count);
@@ -198,7 +202,8 @@ namespace famiROM.Tests
             var path = UnifWithPrgAndChr();
             var eproms = Eprom.GetList(false);
 
-            ROMFactory.Create(path).Split(eproms[3], eproms[1], false);
+            Directory.SetCurrentDirectory(Path.GetDirectoryName(path));
+            ROMFactory.Create("game.unf").Split(eproms[3], eproms[1], false);
 
             var written = Roms.Written(path);
             Assert.Equal(2, written.Count);
