@@ -617,6 +617,7 @@ namespace famiROM
             mapperNud.Value = header.Mapper;
             mirroringCombo.SelectedItem = header.Mirroring.ToString();
             batteryCheck.Checked = header.IsBatteryBackup;
+            platformCombo.SelectedItem = header.Platform.ToString();
             prgRamUnitsNud.Value = header.PRGRamUnits;
 
             // combos here

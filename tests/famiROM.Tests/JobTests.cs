@@ -234,7 +234,8 @@ namespace famiROM.Tests
         public void Edit_ManualTabRewritesOpenedRomsHeader()
         {
             var rest = Roms.Prg32.Concat(Roms.Chr8).ToArray();
-            var original = Roms.Write("game.nes", Roms.Header(2, 1), rest);
+            // Vs. System: the platform is kept.
+            var original = Roms.Write("game.nes", Roms.Header(2, 1, 0x00, 0x01), rest);
             var copy = Path.Combine(Path.GetDirectoryName(original), "copy.nes");
             using (var edit = new Edit())
             {
@@ -246,7 +247,7 @@ namespace famiROM.Tests
                 Roms.Call(edit, "SaveRom", copy);
             }
 
-            Assert.Equal(Roms.Header(2, 1, 0x22).Concat(rest), File.ReadAllBytes(copy));
+            Assert.Equal(Roms.Header(2, 1, 0x22, 0x01).Concat(rest), File.ReadAllBytes(copy));
         }
 
         [Fact]
