@@ -608,6 +608,8 @@ namespace famiROM
 
 
             // trainer bin
+            if (_original.TrainerRom != null)
+                _workingData.trainerBin = new Bin() { Data = _original.TrainerRom, FileName = "trainer" };
             LoadTrainerBin();
 
 
