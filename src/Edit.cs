@@ -329,6 +329,7 @@ namespace famiROM
             if (_dncPrg || Eprom.IsPowerOfTwo((uint)newValue))
             {
                 _dncPrg = false;
+                _lastPrgK = newValue;
                 return;
             }
 
@@ -393,6 +394,7 @@ namespace famiROM
             if (_dncChr || Eprom.IsPowerOfTwo((uint)newValue))
             {
                 _dncChr = false;
+                _lastChrK = newValue;
                 return;
             }
 
