@@ -113,6 +113,8 @@ namespace famiROM
 		{
 			Filename = rompath;
 			IsNew = false;
+			_trainerStart = _pc10HintStart = _titleStart = -1;
+			TrainerRom = PC10hintRom = EmbeddedTitleData = null;
 
 			Byte[] buffer = File.ReadAllBytes(rompath);
 			// FileContent is kept even when the checks below throw.
