@@ -118,12 +118,13 @@ namespace famiROM
         /// </summary>
         byte[] GetFile(Label label)
         {
-            var dialog = new OpenFileDialog();
-
-            if (dialog.ShowDialog() == DialogResult.OK)
+            using (var dialog = new OpenFileDialog())
             {
-                label.Text = Path.GetFileName(dialog.FileName);
-                return File.ReadAllBytes(dialog.FileName);
+                if (dialog.ShowDialog() == DialogResult.OK)
+                {
+                    label.Text = Path.GetFileName(dialog.FileName);
+                    return File.ReadAllBytes(dialog.FileName);
+                }
             }
 
             return null;
