@@ -288,7 +288,7 @@ namespace famiROM
 
       // Filename and _isValid are set before any read, so they reflect this call even if it
       // throws.
-      this.Filename = romFilePath;
+      this.Filename = Path.GetFullPath(romFilePath);
       this._isValid = false;
       // check UNIF signature
       FileStream fs = new FileStream(romFilePath, FileMode.Open, FileAccess.Read);
@@ -616,7 +616,7 @@ namespace famiROM
     {
       List<Eprom> eproms = Eprom.GetList(false);
 
-      string pth = Path.GetDirectoryName(Path.GetFullPath(this.Filename));
+      string pth = Path.GetDirectoryName(this.Filename);
       string fName;
 
       // should be only one PRG chunk... 
@@ -711,7 +711,7 @@ namespace famiROM
           throw new Exception(string.Format("chr size {0}, eprom size {1}, repeat {2}", CHRbyteCount, chrItem.ByteLength, (double)chrItem.ByteLength / CHRbyteCount));
       }
 
-      string path = Path.GetDirectoryName(Path.GetFullPath(this.Filename));
+      string path = Path.GetDirectoryName(this.Filename);
       string fName;
 
       // should be only one PRG chunk... 

@@ -111,7 +111,7 @@ namespace famiROM
 
 		public override void LoadRom(string rompath)
 		{
-			Filename = rompath;
+			Filename = Path.GetFullPath(rompath);
 			IsNew = false;
 			_trainerStart = _pc10HintStart = _titleStart = -1;
 			TrainerRom = PC10hintRom = EmbeddedTitleData = null;
@@ -418,7 +418,7 @@ namespace famiROM
 			}
 
 			string baseName = Path.GetFileNameWithoutExtension(Filename);
-			string targetDir = Path.GetDirectoryName(Path.GetFullPath(Filename));
+			string targetDir = Path.GetDirectoryName(Filename);
 
 			List<Eprom> maybes = Eprom.GetList(true);
 			if (outputExtras)
@@ -555,7 +555,7 @@ namespace famiROM
 			}
 
 			string baseName = Path.GetFileNameWithoutExtension(Filename);
-			string targetDir = Path.GetDirectoryName(Path.GetFullPath(Filename));
+			string targetDir = Path.GetDirectoryName(Filename);
 
 			if (outputExtras)
 			{
